@@ -2,6 +2,9 @@ using UnityEngine;
 
 public class Utilities : MonoBehaviour
 {
+    // Animator "direction" values, in the order of MovementBase's dirs.
+    public enum AnimationDirection { DIR_NORTH, DIR_EAST, DIR_SOUTH, DIR_WEST }
+
     /// <summary>
     /// Maps 'n','e','s','w' to unit vectors with y up; any other character gives zero.
     /// </summary>
