@@ -79,7 +79,7 @@ public static class Program
                 + " B " + (icon.gameObject.activeSelf && icon.sprite != null ? icon.sprite.name : "none")
                 + " god " + (ui.godmode_text.gameObject.activeSelf ? "on" : "off")
                 + " hearts " + hearts
-                + " panel " + ui.GetComponent<RectTransform>().anchoredPosition.x.ToString("0", CultureInfo.InvariantCulture));
+                + " panel " + Math.Round(ui.GetComponent<RectTransform>().anchoredPosition.x));
         }
 
         Camera camera = Camera.main;

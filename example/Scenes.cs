@@ -83,6 +83,7 @@ public static class Scenes
         // open the double door east.
         Walls(2, 1, "sne");
         room = Room("room_blocks", 2, 1);
+        room.GetComponent<RoomTrigger>().enemiesDefeatedSound = null;
         PushableBlock block = Block(new Vector3(37.5f, 17f), room);
         block.linked_to_door = true;
         GameObject north_door = Doorway("block_door", 2, 1, 'n', false, null);

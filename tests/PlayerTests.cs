@@ -58,7 +58,7 @@ public class PlayerTests
         Assert.False(Play.Get<ArrowKeyMovement>("Player").canControl);
         Assert.True(Play.Find("Player").transform.position.x < 39f);
 
-        hp.AlterHealth(-1, Vector3.left);
+        hp.AlterHealth(-1, new Vector3(-1f, 0f));
         Assert.Equal(5, hp.health);
         Host.Run(1f);
         Assert.False(hp.invincible);
@@ -70,7 +70,7 @@ public class PlayerTests
     {
         Play.Load("Dungeon");
         GameObject player = Play.Find("Player");
-        player.GetComponent<HasHealth>().AlterHealth(-6, Vector3.right);
+        player.GetComponent<HasHealth>().AlterHealth(-6, new Vector3(1f, 0f));
         Host.Run(0.5f);
         Assert.Equal(new Vector3(39.5f, 2f), player.transform.position);
         Assert.True(player.GetComponent<PlayerController>().game_over);

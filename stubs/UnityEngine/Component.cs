@@ -95,7 +95,7 @@ namespace UnityEngine
             Engine.StopAllCoroutines(this);
         }
 
-        // Public fields (and [SerializeField] ones) of copyable types, references into the
+        // Public fields of copyable types, references into the
         // original's hierarchy pointed at the clone's.
         internal override void CopyFrom(Component source, Func<Object, Object> remap)
         {
@@ -161,11 +161,6 @@ namespace UnityEngine
         {
             types = new[] { type, type2, type3 };
         }
-    }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class SerializeField : Attribute
-    {
     }
 
     [AttributeUsage(AttributeTargets.Field)]

@@ -683,8 +683,8 @@ namespace UnityEngine
             return to;
         }
 
-        // Copies the public (and [SerializeField]) fields a scene would keep: value types, strings,
-        // engine objects, and arrays or List<> of those. Other fields keep the fresh values.
+        // Copies the public fields a scene would keep: value types, strings, engine objects, and
+        // arrays or List<> of those. Other fields keep the fresh values.
         internal static void CopyFields(Component from, Component to, Func<Object, Object> remap)
         {
             const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
@@ -692,7 +692,7 @@ namespace UnityEngine
             {
                 foreach (FieldInfo field in t.GetFields(flags))
                 {
-                    bool kept = (field.IsPublic && !field.IsDefined(typeof(NonSerializedAttribute), false)) || field.IsDefined(typeof(SerializeField), true);
+                    bool kept = field.IsPublic && !field.IsDefined(typeof(NonSerializedAttribute), false);
                     if (kept && !field.IsInitOnly && Copyable(field.FieldType))
                     {
                         field.SetValue(to, CopyValue(field.GetValue(from), remap));

@@ -14,10 +14,6 @@ namespace UnityEngine
         // A template (a prefab the host built): not in the scene, never updated; clones of it are.
         internal bool isTemplate;
 
-        public GameObject() : this("New Game Object")
-        {
-        }
-
         public GameObject(string name) : this(name, new Type[0])
         {
         }

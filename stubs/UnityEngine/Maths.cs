@@ -16,11 +16,6 @@ namespace UnityEngine
         }
 
         public static Vector2 zero { get { return new Vector2(0f, 0f); } }
-        public static Vector2 one { get { return new Vector2(1f, 1f); } }
-        public static Vector2 up { get { return new Vector2(0f, 1f); } }
-        public static Vector2 down { get { return new Vector2(0f, -1f); } }
-        public static Vector2 left { get { return new Vector2(-1f, 0f); } }
-        public static Vector2 right { get { return new Vector2(1f, 0f); } }
 
         public float sqrMagnitude
         {
@@ -83,9 +78,6 @@ namespace UnityEngine
         public static Vector3 zero { get { return new Vector3(0f, 0f, 0f); } }
         public static Vector3 one { get { return new Vector3(1f, 1f, 1f); } }
         public static Vector3 up { get { return new Vector3(0f, 1f, 0f); } }
-        public static Vector3 down { get { return new Vector3(0f, -1f, 0f); } }
-        public static Vector3 left { get { return new Vector3(-1f, 0f, 0f); } }
-        public static Vector3 right { get { return new Vector3(1f, 0f, 0f); } }
 
         public float sqrMagnitude
         {
@@ -114,12 +106,6 @@ namespace UnityEngine
         public static float Dot(Vector3 a, Vector3 b)
         {
             return a.x * b.x + a.y * b.y + a.z * b.z;
-        }
-
-        public static Vector3 Lerp(Vector3 a, Vector3 b, float t)
-        {
-            t = t < 0f ? 0f : (t > 1f ? 1f : t);
-            return a + (b - a) * t;
         }
 
         // Steps from current toward target by at most maxDistanceDelta, landing exactly on target.
@@ -183,39 +169,6 @@ namespace UnityEngine
             return new Quaternion(ax * s, ay * s, az * s, (float)Math.Cos(half));
         }
 
-        // The angles Euler would take to give this rotation, each in [0, 360).
-        public Vector3 eulerAngles
-        {
-            get
-            {
-                double m12 = 2.0 * (y * z - w * x);
-                double ex, ey, ez;
-                if (Math.Abs(m12) < 0.999999)
-                {
-                    ex = Math.Asin(-m12);
-                    ey = Math.Atan2(2.0 * (x * z + w * y), 1.0 - 2.0 * (x * x + y * y));
-                    ez = Math.Atan2(2.0 * (x * y + w * z), 1.0 - 2.0 * (x * x + z * z));
-                }
-                else
-                {
-                    ex = m12 < 0 ? Math.PI / 2 : -Math.PI / 2;
-                    ey = Math.Atan2(-2.0 * (x * z - w * y), 1.0 - 2.0 * (y * y + z * z));
-                    ez = 0.0;
-                }
-                return new Vector3(Degrees(ex), Degrees(ey), Degrees(ez));
-            }
-        }
-
-        private static float Degrees(double radians)
-        {
-            double d = radians * 180.0 / Math.PI % 360.0;
-            if (d < 0)
-            {
-                d += 360.0;
-            }
-            return d >= 359.9999 ? 0f : (float)d;
-        }
-
         public static Quaternion operator *(Quaternion a, Quaternion b)
         {
             return new Quaternion(
@@ -267,20 +220,6 @@ namespace UnityEngine
 
         public static Color white { get { return new Color(1f, 1f, 1f, 1f); } }
         public static Color green { get { return new Color(0f, 1f, 0f, 1f); } }
-        public static Color clear { get { return new Color(0f, 0f, 0f, 0f); } }
-
-        public static bool operator ==(Color p, Color q)
-        {
-            return p.r == q.r && p.g == q.g && p.b == q.b && p.a == q.a;
-        }
-
-        public static bool operator !=(Color p, Color q)
-        {
-            return !(p == q);
-        }
-
-        public override bool Equals(object other) { return other is Color c && this == c; }
-        public override int GetHashCode() { return r.GetHashCode() ^ (g.GetHashCode() << 2) ^ (b.GetHashCode() >> 2) ^ a.GetHashCode(); }
         public override string ToString()
         {
             return "RGBA(" + r.ToString("F3") + ", " + g.ToString("F3") + ", " + b.ToString("F3") + ", " + a.ToString("F3") + ")";
@@ -292,7 +231,6 @@ namespace UnityEngine
         public const float PI = (float)Math.PI;
 
         public static float Abs(float f) { return Math.Abs(f); }
-        public static int Abs(int value) { return Math.Abs(value); }
         public static float Min(float a, float b) { return a < b ? a : b; }
         public static int Min(int a, int b) { return a < b ? a : b; }
         // Halves go to the even neighbour, as in Unity.

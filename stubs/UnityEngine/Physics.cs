@@ -111,25 +111,17 @@ namespace UnityEngine
     // What a collision message receives about the other side of the contact.
     public sealed class Collision
     {
-        internal Collision(Collider other, Rigidbody otherBody, Vector3 impulse)
+        internal Collision(Collider other, Vector3 impulse)
         {
             collider = other;
-            rigidbody = otherBody;
             this.impulse = impulse;
         }
 
         public Collider collider { get; }
 
-        public Rigidbody rigidbody { get; }
-
         public GameObject gameObject
         {
             get { return collider.gameObject; }
-        }
-
-        public Transform transform
-        {
-            get { return collider.transform; }
         }
 
         // The velocity taken from the pushed body (mass 1), pointing from the obstacle toward it.
@@ -138,23 +130,15 @@ namespace UnityEngine
 
     public struct RaycastHit
     {
-        internal RaycastHit(Collider collider, Vector3 point, float distance)
+        internal RaycastHit(Collider collider, float distance)
         {
             this.collider = collider;
-            this.point = point;
             this.distance = distance;
         }
 
         public Collider collider { get; }
 
-        public Vector3 point { get; }
-
-        public float distance { get; }
-
-        public Transform transform
-        {
-            get { return collider.transform; }
-        }
+        internal float distance { get; }
     }
 
     public static class Physics
@@ -185,7 +169,7 @@ namespace UnityEngine
                 }
                 if (near >= 0f && near <= maxDistance && near <= far)
                 {
-                    hits.Add(new RaycastHit(box, origin + d * near, near));
+                    hits.Add(new RaycastHit(box, near));
                 }
             }
             hits.Sort((p, q) => p.distance.CompareTo(q.distance));
@@ -483,8 +467,8 @@ namespace UnityEngine
             }
             else
             {
-                Engine.SendToObject(c.a.gameObject, "OnCollision" + phase, new Collision(c.b, c.bodyB, impulse));
-                Engine.SendToObject(c.b.gameObject, "OnCollision" + phase, new Collision(c.a, c.bodyA, impulse));
+                Engine.SendToObject(c.a.gameObject, "OnCollision" + phase, new Collision(c.b, impulse));
+                Engine.SendToObject(c.b.gameObject, "OnCollision" + phase, new Collision(c.a, impulse));
             }
         }
     }

@@ -23,12 +23,6 @@ namespace UnityEngine
 
         public string sortingLayerName { get; set; } = "Default";
 
-        public int sortingLayerID
-        {
-            get { return SortingLayer.GetLayerValueFromName(sortingLayerName); }
-            set { sortingLayerName = SortingLayer.NameOf(value); }
-        }
-
         internal override void CopyFrom(Component source, Func<Object, Object> remap)
         {
             Renderer renderer = (Renderer)source;
@@ -59,7 +53,7 @@ namespace UnityEngine
         }
     }
 
-    // Keeps its parameters; the host can read them back with GetBool, GetInteger and GetFloat.
+    // Keeps the parameters set on it; nothing is animated.
     public sealed class Animator : Behaviour
     {
         private readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
@@ -68,12 +62,6 @@ namespace UnityEngine
 
         public void SetBool(string name, bool value) { parameters[name] = value; }
         public void SetInteger(string name, int value) { parameters[name] = value; }
-        public void SetFloat(string name, float value) { parameters[name] = value; }
-        public void SetTrigger(string name) { parameters[name] = true; }
-
-        public bool GetBool(string name) { return parameters.TryGetValue(name, out object v) && v is bool b && b; }
-        public int GetInteger(string name) { return parameters.TryGetValue(name, out object v) && v is int i ? i : 0; }
-        public float GetFloat(string name) { return parameters.TryGetValue(name, out object v) && v is float f ? f : 0f; }
 
         internal override void CopyFrom(Component source, Func<Object, Object> remap)
         {
@@ -131,11 +119,6 @@ namespace UnityEngine
                 value = names.Count - 1;
             }
             return value;
-        }
-
-        internal static string NameOf(int value)
-        {
-            return value >= 0 && value < names.Count ? names[value] : "Default";
         }
 
         internal static void Clear()

@@ -43,11 +43,9 @@ namespace UnityEngine
             get { return rot * Vector3.up; }
         }
 
-        // Setting parent keeps the world position, like SetParent(value).
         public Transform parent
         {
             get { return parentTransform; }
-            set { SetParent(value, true); }
         }
 
         public int childCount

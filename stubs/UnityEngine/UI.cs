@@ -22,15 +22,12 @@ namespace UnityEngine.UI
 
         public float fillAmount { get; set; } = 1f;
 
-        public Color color { get; set; } = Color.white;
-
         internal override void CopyFrom(Component source, Func<Object, Object> remap)
         {
             base.CopyFrom(source, remap);
             Image image = (Image)source;
             sprite = image.sprite;
             fillAmount = image.fillAmount;
-            color = image.color;
         }
     }
 }
