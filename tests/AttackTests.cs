@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -17,7 +18,7 @@ public class AttackTests
 
         Host.Run(0.8f);
         Assert.True(thrown == null);
-        Assert.Equal(4, Play.Count("SwordExplosion(Clone)"));
+        Assert.Equal(4, Object.FindObjectsOfType<SwordExplosion>().Select(s => s.direction).Distinct().Count());
     }
 
     [Fact]

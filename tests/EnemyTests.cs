@@ -36,11 +36,17 @@ public class EnemyTests
         Host.Run(1f);
         HasInventory inventory = Play.Get<HasInventory>("Player");
         inventory.available_weapons.Add(new Weapon("bow", 2));
-        inventory.rupees = 1;
+        inventory.rupees = 2;
+        hp.health = 3;
+        Play.Keys(0.35f, KeyCode.Z);
+        Assert.Equal(1, hp.health);
+
+        Host.Run(1f);
         Play.Keys(0.35f, KeyCode.Z);
         Assert.NotNull(Play.Find("enemy_death(Clone)"));
         Host.Run(0.3f);
         Assert.True(stalfos == null);
+        Assert.Null(Play.Find("enemy_death(Clone)"));
         Assert.NotNull(Play.Find("key(Clone)"));
     }
 
@@ -49,6 +55,8 @@ public class EnemyTests
     {
         EnterEnemyRoom();
         GameObject keese = Play.Find("Keese");
+        keese.GetComponent<FlyingMovement>().canMove = false;
+        keese.GetComponent<Rigidbody>().velocity = Vector3.zero;
         keese.GetComponent<HasHealth>().health = 3;
         keese.transform.position = new Vector3(26.4f, 6f);
         Play.Keys(0.1f, KeyCode.X);
@@ -56,9 +64,25 @@ public class EnemyTests
         Assert.True(keese.GetComponent<HasHealth>().invincible);
         Assert.True(keese.GetComponent<FlyingMovement>().canControl);
 
+        // Within 0.15 of the grid line counts as lined up, on either side.
+        Host.Run(1.2f);
+        keese.transform.position = new Vector3(25.9f, 6f);
+        Play.Keys(0.1f, KeyCode.X);
+        Assert.Equal(1, keese.GetComponent<HasHealth>().health);
+        Assert.False(keese.GetComponent<FlyingMovement>().canControl);
+
+        // A hit from the side looks at the enemy's y.
+        Host.Run(1.2f);
+        keese.GetComponent<HasHealth>().health = 3;
+        Play.Get<ArrowKeyMovement>("Player").direction = 'e';
+        keese.transform.position = new Vector3(27f, 5.4f);
+        Play.Keys(0.1f, KeyCode.X);
+        Assert.Equal(2, keese.GetComponent<HasHealth>().health);
+        Assert.True(keese.GetComponent<FlyingMovement>().canControl);
+
         Host.Run(1.2f);
         keese.GetComponent<Enemy>().obstacle = true;
-        keese.transform.position = new Vector3(26.4f, 6f);
+        keese.transform.position = new Vector3(27f, 5.4f);
         Play.Keys(0.1f, KeyCode.X);
         Assert.Equal(2, keese.GetComponent<HasHealth>().health);
     }
@@ -89,7 +113,9 @@ public class EnemyTests
         Play.Keys(0.3f, KeyCode.Z);
         Assert.False(stalfos.GetComponent<MovementBase>().canMove);
         Assert.Equal(2, stalfos.GetComponent<HasHealth>().health);
-        Host.Run(2f);
+        Host.Run(1.5f);
+        Assert.False(stalfos.GetComponent<MovementBase>().canMove);
+        Host.Run(0.5f);
         Assert.True(stalfos.GetComponent<MovementBase>().canMove);
     }
 
@@ -122,8 +148,8 @@ public class EnemyTests
             Host.Step();
             Vector3 step = keese.position - before;
             moved_diagonally |= step.x != 0f && Mathf.Abs(Mathf.Abs(step.x) - Mathf.Abs(step.y)) < 0.0001f;
-            Assert.InRange(keese.position.x, 17f, 30f);
-            Assert.InRange(keese.position.y, 1f, 9f);
+            Assert.InRange(keese.position.x, 17.5f, 29.5f);
+            Assert.InRange(keese.position.y, 1.5f, 8.5f);
         }
         Assert.True(moved_diagonally);
         Assert.True((keese.position - start).magnitude > 0f);
@@ -134,15 +160,22 @@ public class EnemyTests
     {
         Play.Load("Dungeon");
         Play.Enter(55.5f, 5f);
-        Play.Put("Player", 50f, 5f);
+        Assert.Equal(new Vector3(55.5f, 7f, -10f), Camera.main.transform.position);
         Transform trap = Play.Find("BladeTrap").transform;
+        Play.Put("Player", 51.5f, 5f);
+        Host.Run(0.3f);
+        Assert.Equal(new Vector3(50f, 8f), trap.position);
+
+        Play.Put("Player", 50f, 5f);
         Host.Run(0.3f);
         Assert.True(trap.position.y < 7f);
         Host.Run(0.4f);
         Assert.True(Play.Get<HasHealth>("Player").health < 6);
 
         Play.Put("Player", 55.5f, 5f);
-        Host.Run(5f);
+        Host.Run(0.8f);
+        Assert.InRange(trap.position.y, 2.1f, 4f);
+        Host.Run(4.2f);
         Assert.Equal(new Vector3(50f, 8f), trap.position);
     }
 
@@ -158,6 +191,7 @@ public class EnemyTests
         Play.Put("Player", 19f, 6f);
         Host.Run(1f);
         Assert.Equal(4, Play.Get<HasHealth>("Player").health);
+        Assert.False(goriya.GetComponent<MovementBase>().canMove);
     }
 
     [Fact]
@@ -188,7 +222,10 @@ public class EnemyTests
         Play.Load("Dungeon");
         Play.Enter(71.5f, 5f);
         Play.Put("Player", 66f, 6.5f);
-        Host.Run(5f);
+        Host.Run(2.5f);
+        Assert.False(Play.Get<BoxCollider>("Player").enabled);
+        Assert.NotEqual(new Vector3(66f, 6.5f), Play.Find("Player").transform.position);
+        Host.Run(2.5f);
         Assert.Equal(new Vector3(39.5f, 2f), Play.Find("Player").transform.position);
         Assert.Equal(new Vector3(39.5f, 7f, -10f), Camera.main.transform.position);
         Assert.False(Camera.main.GetComponent<CameraController>().transiting);

@@ -34,6 +34,14 @@ public class MovementTests
         Assert.Equal(2.5f, Play.Find("Player").transform.position.y);
         Play.Keys(0.2f, KeyCode.UpArrow);
         Assert.Equal(0f, Play.Find("Player").transform.position.x % 0.5f);
+
+        // Two arrows at once: the horizontal one wins, and the row is kept.
+        Vector3 before = Play.Find("Player").transform.position;
+        Play.Keys(0.2f, KeyCode.LeftArrow, KeyCode.UpArrow);
+        Assert.Equal(new Vector3(-4f, 0f), Play.Get<Rigidbody>("Player").velocity);
+        Assert.Equal('w', Play.Get<ArrowKeyMovement>("Player").direction);
+        Assert.True(Play.Find("Player").transform.position.x < before.x - 0.5f);
+        Assert.Equal(0f, Play.Find("Player").transform.position.y % 0.5f);
     }
 
     [Fact]
@@ -63,6 +71,9 @@ public class MovementTests
         Assert.True(tracker.inBounds());
         Play.Put("Player", 32f, 5f);
         Assert.False(tracker.inBounds());
+        Play.Put("Player", 46f, 5f);
+        Assert.False(tracker.inRoomBounds());
+        Assert.True(tracker.inBounds());
     }
 
     [Fact]
@@ -92,6 +103,7 @@ public class MovementTests
         Assert.Equal(new Vector3(39.5f, 29f, -10f), Camera.main.transform.position);
         Assert.False(Camera.main.GetComponent<CameraController>().transiting);
         Assert.True(Play.Get<ArrowKeyMovement>("Player").canControl);
+        Assert.Equal('s', Play.Get<ArrowKeyMovement>("Player").direction);
     }
 
     [Fact]
@@ -115,8 +127,9 @@ public class MovementTests
 
         System.Collections.Generic.List<string> hits = new System.Collections.Generic.List<string>();
         Play.Get<ZALVATOFunBallController>("ball").collision_callbacks.Add(c => hits.Add(c.gameObject.tag));
+        Play.Get<ZALVATOFunBallController>("ball").collision_callbacks.Add(c => hits.Add("second"));
         ball.velocity = new Vector3(0f, -5f);
         Host.Run(1f);
-        Assert.Contains("wall", hits);
+        Assert.Equal(new[] { "wall", "second" }, hits);
     }
 }

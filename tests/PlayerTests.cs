@@ -25,7 +25,9 @@ public class PlayerTests
         Assert.Equal("bow", inventory.GetItemName(3));
         Assert.False(Play.Get<ArrowKeyMovement>("Player").canMove);
         Assert.Equal("link_holding_item", Play.Get<SpriteRenderer>("Player").sprite.name);
-        Host.Run(2f);
+        Host.Run(1.5f);
+        Assert.False(Play.Get<ArrowKeyMovement>("Player").canMove);
+        Host.Run(0.5f);
         Assert.True(Play.Get<ArrowKeyMovement>("Player").canMove);
         Assert.Null(Play.Find("bow"));
     }
@@ -37,11 +39,14 @@ public class PlayerTests
         HasInventory inventory = Play.Get<HasInventory>("Player");
         inventory.rupees = 99;
         inventory.keys = 99;
+        inventory.bombs = 99;
         Play.Keys(1.3f, KeyCode.UpArrow);
         Play.Put("Player", 39.5f, 2f);
         Play.Keys(0.6f, KeyCode.LeftArrow);
+        Play.Put("Player", 41.5f, 2f);
         Assert.Equal(99, inventory.rupees);
         Assert.Equal(99, inventory.keys);
+        Assert.Equal(99, inventory.bombs);
         Assert.Null(Play.Find("key"));
         Assert.Equal(1, Play.Count("rupee"));
     }
@@ -77,7 +82,9 @@ public class PlayerTests
         Assert.False(player.GetComponent<AttackController>().canAttack);
         Assert.Contains("link_die", Host.ClipsPlayed);
 
-        Host.Run(3f);
+        Host.Run(2f);
+        Assert.True(player != null);
+        Host.Run(1f);
         Assert.True(player == null);
         Assert.Equal(6, Play.Get<HasHealth>("Player").health);
     }
@@ -95,6 +102,7 @@ public class PlayerTests
         Play.Keys(0.1f, KeyCode.Alpha1);
         Assert.True(Play.Get<PlayerController>("Player").god_mode);
         Assert.Equal(99, Play.Get<HasInventory>("Player").bombs);
+        Assert.Equal(99, Play.Get<HasInventory>("Player").keys);
         hp.AlterHealth(-1);
         Assert.Equal(2, hp.health);
         Play.Keys(0.1f, KeyCode.Alpha1);
@@ -122,12 +130,17 @@ public class PlayerTests
         Assert.False(ui.second_weapon_icon.gameObject.activeSelf);
         Assert.False(ui.godmode_text.gameObject.activeSelf);
 
+        HasInventory inventory = Play.Get<HasInventory>("Player");
+        inventory.rupees = 7;
+        inventory.bombs = 5;
+        inventory.keys = 2;
+        inventory.available_weapons.Add(new Weapon("bomb", 1));
         Play.Get<HasHealth>("Player").health = 3;
-        Play.Get<HasInventory>("Player").available_weapons.Add(new Weapon("bomb", 1));
+        Host.Step();
+        Assert.Equal(new[] { "7", "5", "2" }, new[] { ui.rupee_text.text, ui.bomb_text.text, ui.key_text.text });
+        Assert.Equal("bomb_icon", ui.second_weapon_icon.sprite.name);
         Play.Keys(0.1f, KeyCode.Alpha1);
         Assert.True(ui.godmode_text.gameObject.activeSelf);
-        Assert.Equal("99", ui.bomb_text.text);
-        Assert.Equal("bomb_icon", ui.second_weapon_icon.sprite.name);
         Transform hearts = Play.Find("heart_ui").transform;
         Assert.Equal(3, hearts.childCount);
         Assert.Equal(0.5f, hearts.GetChild(1).GetChild(0).GetComponent<UnityEngine.UI.Image>().fillAmount);

@@ -17,17 +17,21 @@ public class RoomTests
         Assert.Equal(5, GameObject.FindGameObjectsWithTag("enemy").Length);
         Assert.InRange(Play.Find("dialogue").GetComponent<TextMesh>().text.Length, 1, 10);
         Host.Run(3.5f);
+        Assert.Equal(0, Play.Count("spawn_cloud(Clone)"));
         Assert.Equal("CLEAR THE ROOM TO OPEN THE DOORS", Play.Find("dialogue").GetComponent<TextMesh>().text);
         DoorController door = Piece("east_door", 0);
         Assert.False(door.opened);
         Assert.False(door.GetComponent<BoxCollider>().isTrigger);
         Assert.False(Play.Child("room_enemies", "heart").activeSelf);
 
+        Play.Get<Enemy>("Octorok").dropRate = 1f;
+        Play.Get<Enemy>("Octorok").dropChances = new float[] { 0f, 1f, 0f };
         foreach (GameObject enemy in GameObject.FindGameObjectsWithTag("enemy"))
         {
             enemy.GetComponent<HasHealth>().health = 0;
         }
         Host.Run(1f);
+        Assert.NotNull(Play.Find("rupee(Clone)"));
         Assert.True(door.opened);
         Assert.True(door.GetComponent<BoxCollider>().isTrigger);
         Assert.True(Piece("north_door", 1).opened);
@@ -41,9 +45,11 @@ public class RoomTests
         Play.Enter(26f, 5f);
         GameObject stalfos = Play.Find("Stalfos");
         stalfos.GetComponent<HasHealth>().health = 1;
+        stalfos.GetComponent<MovementBase>().canMove = false;
         Play.Put("Player", 39.5f, 5f);
         Assert.False(stalfos.activeSelf);
         Assert.Equal(2, stalfos.GetComponent<HasHealth>().health);
+        Assert.True(stalfos.GetComponent<MovementBase>().canMove);
         Play.Enter(26f, 5f);
         Assert.True(stalfos.activeSelf);
     }
@@ -71,6 +77,15 @@ public class RoomTests
         Play.Keys(0.3f, KeyCode.UpArrow);
         Assert.False(Piece("locked_door", 1).opened);
         Assert.Equal(1, Play.Get<HasInventory>("Player").keys);
+
+        // A one-piece door in an east or west wall wants the player on its row.
+        Play.Enter(28.5f, 5.5f);
+        Play.Keys(0.3f, KeyCode.RightArrow);
+        Assert.False(Piece("east_door", 0).opened);
+        Play.Put("Player", 28.5f, 5f);
+        Play.Keys(0.3f, KeyCode.RightArrow);
+        Assert.True(Piece("east_door", 0).opened);
+        Assert.Equal(0, Play.Get<HasInventory>("Player").keys);
     }
 
     [Fact]
@@ -120,5 +135,9 @@ public class RoomTests
         Play.Keys(0.45f, KeyCode.DownArrow);
         Host.Run(0.2f);
         Assert.True(barrier.isTrigger);
+
+        Play.Keys(0.4f, KeyCode.UpArrow);
+        Host.Run(0.2f);
+        Assert.False(barrier.isTrigger);
     }
 }
