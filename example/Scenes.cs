@@ -240,6 +240,7 @@ public static class Scenes
         heart_ui_prefab.AddComponent<Image>().sprite = Art("heart_full");
         Ui("heart_cover", heart_ui_prefab).AddComponent<Image>().sprite = Art("heart_empty");
 
+        // A scene object, not a prefab: the players' controllers stop its music at game over.
         music_player = Make("music_player", Vector3.zero);
         music_player.AddComponent<AudioSource>().clip = Sound("dungeon_music");
     }
