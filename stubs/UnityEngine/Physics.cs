@@ -8,10 +8,7 @@ namespace UnityEngine
 {
     public enum ForceMode
     {
-        Force = 0,
-        Impulse = 1,
-        VelocityChange = 2,
-        Acceleration = 5
+        Impulse = 1
     }
 
     [Flags]
@@ -20,16 +17,10 @@ namespace UnityEngine
         None = 0,
         FreezePositionX = 2,
         FreezePositionY = 4,
-        FreezePositionZ = 8,
-        FreezeRotationX = 16,
-        FreezeRotationY = 32,
-        FreezeRotationZ = 64,
-        FreezePosition = 14,
-        FreezeRotation = 112,
-        FreezeAll = 126
+        FreezePositionZ = 8
     }
 
-    // Mass 1. Kinematic bodies are not moved by physics and take no forces.
+    // Mass 1. Kinematic bodies are not moved by physics and take no impulses.
     public sealed class Rigidbody : Component
     {
         public Vector3 velocity { get; set; }
@@ -44,19 +35,12 @@ namespace UnityEngine
             set { transform.position = value; }
         }
 
-        public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
+        // An impulse: with mass 1 it adds force to the velocity.
+        public void AddForce(Vector3 force, ForceMode mode)
         {
-            if (isKinematic)
-            {
-                return;
-            }
-            if (mode == ForceMode.Impulse || mode == ForceMode.VelocityChange)
+            if (!isKinematic)
             {
                 velocity += force;
-            }
-            else
-            {
-                velocity += force * Engine.FrameTime;
             }
         }
 
