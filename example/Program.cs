@@ -68,6 +68,11 @@ public static class Program
                 parts.Add(name + " " + Show(player.transform.position) + " " + player.GetComponent<ArrowKeyMovement>().direction + " " + hp.health + "/" + hp.maxHealth);
             }
         }
+        GameObject ball = GameObject.Find("ball");
+        if (ball != null)
+        {
+            parts.Add("ball " + Show(ball.transform.position));
+        }
 
         UIController ui = Object.FindObjectsOfType<UIController>().FirstOrDefault();
         if (ui != null)

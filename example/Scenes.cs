@@ -67,11 +67,11 @@ public static class Scenes
         Boss<AquamentusMovement>(new Vector3(26f, 16f), room);
         Item(Make("heart", new Vector3(20.5f, 16f), room), "heart").SetActive(false);
 
-        // East (3, 0): blade traps; then (4, 0): wall hands.
+        // East (3, 0): blade traps, each flush in its corner; then (4, 0): wall hands.
         Walls(3, 0, "we");
         room = Room("room_blades", 3, 0);
-        BladeTrap("BladeTrap", new Vector3(50f, 8f), room);
-        BladeTrap("BladeTrap1", new Vector3(61f, 2f), room);
+        BladeTrap("BladeTrap", new Vector3(49.9f, 8.1f), room);
+        BladeTrap("BladeTrap1", new Vector3(61.1f, 1.9f), room);
         Walls(4, 0, "w");
         room = Room("room_hands", 4, 0);
         GameObject spawner = Make("WallmasterSpawner", new Vector3(64.5f, 0.5f), room, "enemy");
@@ -93,6 +93,8 @@ public static class Scenes
             piece.GetComponent<DoorController>().key_can_open = false;
         }
         block.door = north_door.transform.GetChild(0).GetComponent<DoorController>();
+        // The one door the block opens takes the other piece with it, as its child.
+        north_door.transform.GetChild(1).SetParent(block.door.transform);
         GameObject double_door = Doorway("double_door", 2, 1, 'e', false, null, true);
         DoubleDoorController doubles = Make("double_door_control", RoomCentre(2, 1)).AddComponent<DoubleDoorController>();
         doubles.doorObj1 = double_door.transform.GetChild(0).GetComponent<DoorController>();
@@ -136,11 +138,13 @@ public static class Scenes
         Boomerang(Make("boomerang", new Vector3(35f, 8f)));
         Doorway("locked_door", 2, 0, 'n', false, null);
 
-        // Two switches that, held together, open the barrier in the east doorway.
+        // Two switches that, held together, open the barrier in the east doorway: floor strips on the
+        // players' way east, the second running through the doorway under the barrier. Like the
+        // barrier they stay solid until both are held, so each player holds one by walking into it.
         GameObject doubles = Make("double_door_control", RoomCentre(2, 0));
         doubles.AddComponent<DoubleDoorController>().doorOpenSound = Sound("secret");
-        Box(Make("switch", new Vector3(35f, 3f), doubles), 0.8f, 0.8f, true).gameObject.AddComponent<TouchingPlayer>();
-        Box(Make("switch", new Vector3(45f, 3f), doubles), 0.8f, 0.8f, true).gameObject.AddComponent<TouchingPlayer>();
+        Box(Make("switch", new Vector3(38f, 5f), doubles), 5f, 0.8f, true).gameObject.AddComponent<TouchingPlayer>();
+        Box(Make("switch", new Vector3(47.5f, 5f), doubles), 4f, 0.8f, true).gameObject.AddComponent<TouchingPlayer>();
         Box(Make("barrier", new Vector3(46.5f, 5f), doubles), 2f, 1f, false);
 
         GameObject boss = Boss<CustomAquamentusMovement>(new Vector3(42f, 5f), null);
@@ -354,7 +358,8 @@ public static class Scenes
     }
 
     // A door in the gap on one side of room (i, j): one piece in an east or west wall, two in a north
-    // or south wall, or two stacked when split.
+    // or south wall, or two stacked when split. The pieces stand in the wall and are tagged so; the
+    // doorway is tagged "door".
     static GameObject Doorway(string name, int i, int j, char side, bool opened, GameObject parent, bool split = false)
     {
         GameObject doorway = Make(name, WallMiddle(i, j, side), parent, "door");
@@ -363,7 +368,7 @@ public static class Scenes
         for (int k = 0; k < pieces; k++)
         {
             float shift = pieces == 1 ? 0f : (k == 0 ? -0.25f : 0.25f);
-            GameObject piece = Make("door_piece", doorway.transform.position + (upright ? new Vector3(0f, shift) : new Vector3(shift, 0f)), doorway);
+            GameObject piece = Make("door_piece", doorway.transform.position + (upright ? new Vector3(0f, shift) : new Vector3(shift, 0f)), doorway, "wall");
             if (upright)
             {
                 Box(piece, 2f, pieces == 1 ? 1f : 0.5f, opened);
@@ -440,7 +445,8 @@ public static class Scenes
         Body(trap, true);
         Box(trap, 0.8f, 0.8f, true);
         Look(trap, "blade_trap");
-        trap.AddComponent<MovementBase>();
+        // A grid fine enough to leave it flush in its corner.
+        trap.AddComponent<MovementBase>().gridSize = 0.1f;
         Health(trap, 1);
         trap.AddComponent<Enemy>().obstacle = true;
         trap.GetComponent<Enemy>().stunnable = false;

@@ -120,7 +120,7 @@ public class EnemyTests
     }
 
     [Fact]
-    public void GridWalkersStopAtWaterAndWalls()
+    public void GridWalkersStopAtWaterWallsAndDoors()
     {
         EnterEnemyRoom();
         GameObject octorok = Still("Octorok", 20f, 3f);
@@ -133,6 +133,12 @@ public class EnemyTests
         walker.direction = 'n';
         Host.Run(5f);
         Assert.Equal(new Vector3(20f, 8f), octorok.transform.position);
+
+        // The east door, shut while the player is in the room.
+        walker.direction = 'e';
+        octorok.transform.position = new Vector3(29f, 5f);
+        Host.Run(2f);
+        Assert.Equal(new Vector3(29f, 5f), octorok.transform.position);
     }
 
     [Fact]
@@ -164,7 +170,7 @@ public class EnemyTests
         Transform trap = Play.Find("BladeTrap").transform;
         Play.Put("Player", 51.5f, 5f);
         Host.Run(0.3f);
-        Assert.Equal(new Vector3(50f, 8f), trap.position);
+        Assert.Equal(new Vector3(49.9f, 8.1f), trap.position);
 
         Play.Put("Player", 50f, 5f);
         Host.Run(0.3f);
@@ -176,7 +182,7 @@ public class EnemyTests
         Host.Run(0.8f);
         Assert.InRange(trap.position.y, 2.1f, 4f);
         Host.Run(4.2f);
-        Assert.Equal(new Vector3(50f, 8f), trap.position);
+        Assert.Equal(new Vector3(49.9f, 8.1f), trap.position);
     }
 
     [Fact]

@@ -101,6 +101,10 @@ public class RoomTests
         Play.Keys(1.5f, KeyCode.UpArrow);
         Assert.Equal(new Vector3(37.5f, 18f), block.position);
         Assert.True(Piece("block_door", 0).opened);
+        Play.Put("Player", 39.5f, 19f);
+        Play.Keys(1f, KeyCode.UpArrow);
+        Host.Run(1f);
+        Assert.Equal(new Vector3(39.5f, 29f, -10f), Camera.main.transform.position);
         Play.Put("Player", 39.5f, 5f);
         Host.Run(2.5f);
         Assert.Equal(new Vector3(37.5f, 17f), block.position);
@@ -122,22 +126,17 @@ public class RoomTests
     }
 
     [Fact]
-    public void TwoPlayersOnTheSwitchesOpenTheBarrierAndOneDoesNot()
+    public void TheBarrierLetsPlayer1ThroughOnlyWhileBothSwitchesAreHeld()
     {
         Play.Load("Custom");
         BoxCollider barrier = Play.Child("double_door_control", "barrier").GetComponent<BoxCollider>();
-        Play.Put("Player1", 42f, 7f);
-        Play.Keys(0.45f, KeyCode.DownArrow);
-        Host.Run(0.2f);
+        Play.Put("Player", 35f, 7f);
+        Play.Keys(1f, KeyCode.RightArrow);
         Assert.False(barrier.isTrigger);
+        Assert.True(Play.Find("Player1").transform.position.x < 45.5f);
 
-        Play.Put("Player1", 45f, 5f);
-        Play.Keys(0.45f, KeyCode.DownArrow);
-        Host.Run(0.2f);
-        Assert.True(barrier.isTrigger);
-
-        Play.Keys(0.4f, KeyCode.UpArrow);
-        Host.Run(0.2f);
-        Assert.False(barrier.isTrigger);
+        Play.Put("Player", 35f, 5f);
+        Play.Keys(1f, KeyCode.RightArrow);
+        Assert.True(Play.Find("Player1").transform.position.x > 47.5f);
     }
 }
