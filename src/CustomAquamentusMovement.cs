@@ -14,14 +14,16 @@ public class CustomAquamentusMovement : AquamentusMovement
         return hostility.transform.position.x;
     }
 
-    // The "player" whose x is nearest to x.
+    // The "player" on the side of the boss that x lies on, the one whose x is nearest to x if
+    // several.
     public GameObject GetDamageSource(float x)
     {
         GameObject source = hostility;
         float min_distance = float.MaxValue;
         foreach (GameObject player in GameObject.FindGameObjectsWithTag("player"))
         {
-            if (Mathf.Abs(player.transform.position.x - x) < min_distance)
+            bool same_side = (player.transform.position.x > transform.position.x) == (x > transform.position.x);
+            if (same_side && Mathf.Abs(player.transform.position.x - x) < min_distance)
             {
                 source = player;
                 min_distance = Mathf.Abs(player.transform.position.x - x);

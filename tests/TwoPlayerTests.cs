@@ -61,17 +61,22 @@ public class TwoPlayerTests
         Assert.Equal(6, boss.GetComponent<HasHealth>().health);
 
         Host.Run(1.5f);
+        Play.Put("Player", 35f, 7f);
         Play.Put("Player1", 45f, 5f);
         Play.Keys(1f, KeyCode.X);
         Assert.Equal(5, boss.GetComponent<HasHealth>().health);
         Assert.Same(Play.Find("Player1"), boss.GetComponent<CustomAquamentusMovement>().hostility);
 
-        // Now the boss faces Player1, so Player's hit from the left is from behind.
+        // Now the boss faces Player1, so Player's thrown sword from the west hits it from behind,
+        // though Player1 stands nearer to where it hits; then the boss faces Player.
         Host.Run(1.5f);
         Play.Put("Player1", 45f, 7f);
-        Play.Put("Player", 40.5f, 5f);
+        Play.Put("Player", 35f, 5f);
         Play.Keys(1f, KeyCode.X);
         Assert.Equal(4, boss.GetComponent<HasHealth>().health);
         Assert.Same(Play.Find("Player"), boss.GetComponent<CustomAquamentusMovement>().hostility);
+        Host.Run(1.5f);
+        Play.Keys(1f, KeyCode.X);
+        Assert.Equal(4, boss.GetComponent<HasHealth>().health);
     }
 }
