@@ -79,11 +79,11 @@ public class BladeTrapMovement : MonoBehaviour
 		float dist;
 
 		dir = Utilities.cardinalize_dir(targetPos - transform.position);
-		dist = (targetPos - transform.position).magnitude;
+		dist = Vector3.Dot(targetPos - transform.position, dir);
 
 		while (dist > 0.1f) 
 		{
-			dist = (targetPos - transform.position).magnitude;
+			dist = Vector3.Dot(targetPos - transform.position, dir);
 			transform.position += dir * attackingSpeed * Time.deltaTime;
 			yield return null;
 		}
@@ -91,11 +91,11 @@ public class BladeTrapMovement : MonoBehaviour
 		transform.position = targetPos;
 		targetPos = startPos;
 		dir = -dir;
-		dist = (targetPos - transform.position).magnitude;
+		dist = Vector3.Dot(targetPos - transform.position, dir);
 
 		while (dist > 0.1f)
 		{
-			dist = (targetPos - transform.position).magnitude;
+			dist = Vector3.Dot(targetPos - transform.position, dir);
 			transform.position += dir * retreatingSpeed * Time.deltaTime;
 			yield return null;
 		}

@@ -50,6 +50,7 @@ public class BoomerangController : MonoBehaviour
         if (player_transform == null)
         {
             Destroy(gameObject);
+            return;
         }
 
     	// Leaving the room turns the boomerang back at once. A local position of zero is ignored.
@@ -94,7 +95,7 @@ public class BoomerangController : MonoBehaviour
             }
             returning = true;
 
-            if (attacker != "/Player" || 
+            if ((attacker != "/Player" && attacker != "/Player1") || 
             (attacker == "/Player1" &&
             other.gameObject.GetComponent<RandomBoomerangAttack>() != null)
             )

@@ -109,7 +109,7 @@ public class DoorController : MonoBehaviour
         // Making the collider a trigger lets players walk through. CloseTheDoor turns it back to
         // solid.
         GetComponent<BoxCollider>().isTrigger = true;
-        gameObject.layer = SortingLayer.GetLayerValueFromName("Door");
+        gameObject.layer = LayerMask.NameToLayer("Door");
         sr.sprite = opened_door_image;
     }
 

@@ -136,6 +136,7 @@ public class FlyingMovement : MovementBase
 				progress = (Time.time - startTime) / slowDownTime;
 				yield return null;
 			}
+			currSpeed = 0;
 
 			// With the defaults this pauses for 0.5 to 2.5 seconds.
 			float stopTime = timeStopped + Random.Range(-1f, 1f) * timeStoppedVariance;

@@ -66,7 +66,7 @@ public class HasHealth : MonoBehaviour
             health += hp_change;
 
             // Play hurt sound
-            if (hurt_sound != null && health != 0)
+            if (hurt_sound != null && health > 0)
             {
                 AudioSource.PlayClipAtPoint(hurt_sound, Camera.main.transform.position);
             }
@@ -97,7 +97,7 @@ public class HasHealth : MonoBehaviour
             health += hp_change;
 
             // Play hurt sound
-            if (hurt_sound != null && health != 0)
+            if (hurt_sound != null && health > 0)
             {
                 AudioSource.PlayClipAtPoint(hurt_sound, Camera.main.transform.position);
             }

@@ -29,7 +29,7 @@ public class MovementBase : MonoBehaviour
         float offset = 0;
         if (Mathf.Abs(current_input.x) > 0f)
         {
-            offset = rb.position.y % gridSize;
+            offset = (rb.position.y % gridSize + gridSize) % gridSize;
             // Maps the offset into the range -grid/2 to grid/2. For example, y = 3.7 gives offset
             // 0.7, which becomes -0.3, so y ends at 4.0.
             if (offset > gridSize / 2f)
@@ -40,7 +40,7 @@ public class MovementBase : MonoBehaviour
         }
         else if (Mathf.Abs(current_input.y) > 0f)
         {
-            offset = rb.position.x % gridSize;
+            offset = (rb.position.x % gridSize + gridSize) % gridSize;
             if (offset > gridSize / 2f)
             {
                 offset -= gridSize;

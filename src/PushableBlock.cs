@@ -93,7 +93,7 @@ public class PushableBlock : MonoBehaviour
         while (Vector3.Distance(transform.position, target_position) > 0.01f)
         {
             // Slides at 2 units per second. The loop stops within 0.01, then snaps.
-            transform.position = transform.position + Time.deltaTime * (target_position - transform.position).normalized * 2;
+            transform.position = Vector3.MoveTowards(transform.position, target_position, Time.deltaTime * 2);
             yield return null;
         }
 
@@ -137,7 +137,7 @@ public class PushableBlock : MonoBehaviour
             
             while (Vector3.Distance(transform.position, original_pos) > 0.01f)
             {
-                transform.position = transform.position + Time.deltaTime * (original_pos - transform.position).normalized * 2;
+                transform.position = Vector3.MoveTowards(transform.position, original_pos, Time.deltaTime * 2);
                 yield return null;
             }
             transform.position = original_pos;

@@ -33,7 +33,11 @@ public class RandomBoomerangAttack : MonoBehaviour
     private void OnDisable()
     {
         StopAllCoroutines();
-        // Removes any boomerang still in flight.
+        // Removes any boomerang still in flight, and gives back the movement it held.
+        if (boomerangObj != null)
+        {
+            movement.canMove = true;
+        }
         Destroy(boomerangObj);
     }
 

@@ -47,7 +47,7 @@ public class ThrownSwordController : MonoBehaviour
     {
         // A zero local position is skipped, so the out-of-bounds check does not fire before the
         // tracker reports a position.
-        if (GetComponent<LocalPositionTracker>().inRoomBounds() == false && GetComponent<LocalPositionTracker>().getLocalPos() != Vector3.zero)
+        if (!hit && GetComponent<LocalPositionTracker>().inRoomBounds() == false && GetComponent<LocalPositionTracker>().getLocalPos() != Vector3.zero)
         {
             if (isSword)
             {
@@ -77,7 +77,7 @@ public class ThrownSwordController : MonoBehaviour
     private void OnTriggerEnter(Collider other)
     {
         // Only objects tagged "enemy" trigger a burst.
-        if (other.gameObject.CompareTag("enemy"))
+        if (!hit && other.gameObject.CompareTag("enemy"))
         {
             if (isSword)
             {

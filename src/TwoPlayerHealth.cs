@@ -23,8 +23,8 @@ public class TwoPlayerHealth : HasHealth
         else if (!invincible)
         {
             health += hp_change;
-            // No hurt sound when a hit lands exactly on 0; Update plays the death sound instead.
-            if (hurt_sound != null && health != 0)
+            // No hurt sound when a hit lands on 0 or below; Update plays the death sound instead.
+            if (hurt_sound != null && health > 0)
             {
                 AudioSource.PlayClipAtPoint(hurt_sound, Camera.main.transform.position);
             }
@@ -50,7 +50,7 @@ public class TwoPlayerHealth : HasHealth
 
         if(!invincible) {
             health += hp_change;
-            if(hurt_sound != null && health != 0) {
+            if(hurt_sound != null && health > 0) {
                 AudioSource.PlayClipAtPoint(hurt_sound, Camera.main.transform.position);
             }
 

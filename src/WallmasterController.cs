@@ -94,6 +94,7 @@ public class WallmasterController : MonoBehaviour
                 player.GetComponent<AttackController>().canAttack = true;
                 player.GetComponent<BoxCollider>().enabled = true;
                 player.GetComponent<SpriteRenderer>().sortingOrder = 2;
+                Camera.main.GetComponent<CameraController>().transiting = false;
                 yield break;
             }
             player.GetComponent<AttackController>().canAttack = false;

@@ -89,6 +89,18 @@ public class AttackTests
         Host.Run(2f);
         Assert.True(boomerang == null);
         Assert.Equal(6, Play.Get<HasHealth>("Player").health);
+
+        // The two-player boomerang, thrown for Player1, comes back off an enemy too.
+        Play.Load("Custom");
+        GameObject boss = Play.Find("Aquamentus");
+        boss.GetComponent<CustomAquamentusMovement>().movementSpeed = 0f;
+        boss.transform.position = new Vector3(42f, 7f);
+        SharedInventory.Instance.available_weapons.Add(new Weapon("boomerang", 1));
+        Play.Put("Player", 39f, 7f);
+        Play.Keys(0.1f, KeyCode.Z);
+        boomerang = Play.Find("thrown_boomerang(Clone)");
+        Host.Run(0.3f);
+        Assert.True(boomerang != null);
     }
 
     [Fact]

@@ -183,6 +183,12 @@ public class EnemyTests
         Assert.InRange(trap.position.y, 2.1f, 4f);
         Host.Run(4.2f);
         Assert.Equal(new Vector3(49.9f, 8.1f), trap.position);
+
+        // A lunge step wider than the stopping window still ends at the target.
+        trap.GetComponent<BladeTrapMovement>().attackingSpeed = 27f;
+        Play.Put("Player", 50f, 5f);
+        Host.Run(0.5f);
+        Assert.InRange(trap.position.y, 2.1f, 3f);
     }
 
     [Fact]
@@ -198,6 +204,12 @@ public class EnemyTests
         Host.Run(1f);
         Assert.Equal(4, Play.Get<HasHealth>("Player").health);
         Assert.False(goriya.GetComponent<MovementBase>().canMove);
+
+        // Put away while its boomerang flies, it throws again when it comes back.
+        goriya.SetActive(false);
+        goriya.SetActive(true);
+        Host.Step();
+        Assert.Equal(1, Play.Count("enemy_boomerang(Clone)"));
     }
 
     [Fact]

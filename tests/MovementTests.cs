@@ -23,6 +23,11 @@ public class MovementTests
         float stopped_at = player.transform.position.x;
         Host.Run(0.5f);
         Assert.Equal(stopped_at, player.transform.position.x);
+
+        // Below zero the row is still the nearest one.
+        player.transform.position = new Vector3(1f, -2.4f);
+        Play.Keys(0.1f, KeyCode.RightArrow);
+        Assert.Equal(-2.5f, player.transform.position.y);
     }
 
     [Fact]

@@ -825,7 +825,7 @@ namespace UnityEngine
             Random.InitState(Random.DefaultSeed);
             PhysicsWorld.Clear();
             AudioSource.StopAll();
-            SortingLayer.Clear();
+            LayerMask.Clear();
         }
     }
 }

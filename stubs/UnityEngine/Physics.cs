@@ -456,4 +456,27 @@ namespace UnityEngine
             }
         }
     }
+
+    // Layer numbers by name: "Default" is 0, other names get 1, 2, ... in the order first asked for.
+    public static class LayerMask
+    {
+        private static readonly List<string> names = new List<string> { "Default" };
+
+        public static int NameToLayer(string name)
+        {
+            int value = names.IndexOf(name);
+            if (value < 0)
+            {
+                names.Add(name);
+                value = names.Count - 1;
+            }
+            return value;
+        }
+
+        internal static void Clear()
+        {
+            names.Clear();
+            names.Add("Default");
+        }
+    }
 }
