@@ -27,10 +27,9 @@ public class DoubleDoorController : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        // The Transform enumerator yields object, hence the cast. Every child must carry a
-        // BoxCollider.
-        foreach(var child in transform) {
-            ((Transform)child).gameObject.GetComponent<BoxCollider>().enabled = true;
+        // Every child must carry a BoxCollider.
+        foreach(Transform child in transform) {
+            child.gameObject.GetComponent<BoxCollider>().enabled = true;
         }
     }
 

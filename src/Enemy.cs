@@ -90,9 +90,9 @@ public class Enemy : MonoBehaviour
         // drop is rolled only when there are no children.
         if (gameObject.transform.childCount > 0)
         {
-            foreach (object child in transform)
+            foreach (Transform child in transform)
             {
-                Instantiate(((Transform)child).gameObject, transform.position, Quaternion.identity);
+                Instantiate(child.gameObject, transform.position, Quaternion.identity);
             }
         }
         else if (Random.value < dropRate)

@@ -91,7 +91,7 @@ public class UIController : MonoBehaviour
         hearts = new GameObject[heart_num];
         for (int i = 0; i < heart_num; i++)
         {
-            hearts[i] = (GameObject)Instantiate(heartPrefab, heart_init_pos, Quaternion.identity);
+            hearts[i] = Instantiate(heartPrefab, heart_init_pos, Quaternion.identity);
             hearts[i].transform.SetParent(GameObject.Find("heart_ui").transform);
             // Hearts sit 25 units apart starting at x 160.
             hearts[i].transform.localPosition = new Vector3(heart_init_pos.x + i * 25,

@@ -35,7 +35,7 @@ public class WallmasterSpawner : MonoBehaviour
         hands = new GameObject[activeWallmasters];
         for (int i = 0; i < activeWallmasters; i++)
         {
-            hands[i] = (GameObject)Instantiate(wallmasterObject, transform.position, Quaternion.identity);
+            hands[i] = Instantiate(wallmasterObject, transform.position, Quaternion.identity);
         }
     }
 
