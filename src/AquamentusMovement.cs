@@ -94,7 +94,7 @@ public class AquamentusMovement : MovementBase
         attacking = true;
         yield return new WaitForSeconds(attackWarningTime);
         attacking = false;
-        GameObject Fireball = Instantiate(FireballBarrage, transform.position, Quaternion.identity);
+        Instantiate(FireballBarrage, transform.position, Quaternion.identity);
         yield return null;
 
     }

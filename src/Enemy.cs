@@ -118,7 +118,7 @@ public class Enemy : MonoBehaviour
 
             if (item != null)
             {
-                GameObject instance = Instantiate(item, transform.position, Quaternion.identity);
+                Instantiate(item, transform.position, Quaternion.identity);
             }
         }
 

@@ -42,8 +42,7 @@ public class HasInventory : MonoBehaviour
             // The Exists check keeps one entry per weapon name across repeat pickups.
             if (!available_weapons.Exists(x => x.name == "bow"))
             {
-                Weapon bow = new Weapon("bow", 2);
-                available_weapons.Add(bow);
+                available_weapons.Add(new Weapon("bow", 2));
             }
 
             StartCoroutine(WeaponPickup(other.gameObject));
@@ -58,8 +57,7 @@ public class HasInventory : MonoBehaviour
 
             if (!available_weapons.Exists(x => x.name == "boomerang"))
             {
-                Weapon bow = new Weapon("boomerang", 1);
-                available_weapons.Add(bow);
+                available_weapons.Add(new Weapon("boomerang", 1));
                 AudioSource.PlayClipAtPoint(boomerang_collection_sound_clip, Camera.main.transform.position);
             }
 
@@ -86,8 +84,7 @@ public class HasInventory : MonoBehaviour
             // The first bomb unlocks the bomb weapon. Later bombs only raise the count.
             if (!available_weapons.Exists(x => x.name == "bomb"))
             {
-                Weapon bow = new Weapon("bomb", 1);
-                available_weapons.Add(bow);
+                available_weapons.Add(new Weapon("bomb", 1));
             }
             if (bombs < 99)
             {

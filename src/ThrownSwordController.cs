@@ -118,7 +118,7 @@ public class ThrownSwordController : MonoBehaviour
     private void BowExplode()
     {
         hit = true;
-        GameObject tr = Instantiate(bow_explosion, gameObject.transform.position, Quaternion.identity);
+        Instantiate(bow_explosion, gameObject.transform.position, Quaternion.identity);
         Destroy(gameObject);
     }
 }
