@@ -133,7 +133,7 @@ public class AttackController : MonoBehaviour
         arrowKeyMovement.canMove = false;
         animator.SetBool ("bow_attacking", true);
 		// The arrow reuses ThrownSwordController for its flight.
-		GameObject thrownSwordObj =
+		GameObject shotArrowObj =
             Instantiate
             (
                 shot_arrow, 
@@ -146,8 +146,8 @@ public class AttackController : MonoBehaviour
         }
 
         Vector3 attackDirection = Utilities.directionCharToVec(GetComponent<ArrowKeyMovement>().direction);
-        thrownSwordObj.gameObject.GetComponent<ThrownSwordController>().direction = attackDirection;
-        thrownSwordObj.gameObject.GetComponent<ThrownSwordController>().directionChar = GetComponent<ArrowKeyMovement>().direction;
+        shotArrowObj.gameObject.GetComponent<ThrownSwordController>().direction = attackDirection;
+        shotArrowObj.gameObject.GetComponent<ThrownSwordController>().directionChar = GetComponent<ArrowKeyMovement>().direction;
 
         yield return new WaitForSeconds (0.3f);
         animator.SetBool ("bow_attacking", false);

@@ -35,18 +35,18 @@ public class BladeTrapMovement : MonoBehaviour
     {
         if (!moving)
         {
-            GameObject s = getClosestPlayer();
+            GameObject closest = getClosestPlayer();
 
 			// A player within 1 unit on x shares the trap's column. The vertical lunge needs
 			// distanceVertical of at least 1.
-			if (distanceVertical >= 1 && Mathf.Abs(s.transform.position.x - transform.position.x) < 1)
+			if (distanceVertical >= 1 && Mathf.Abs(closest.transform.position.x - transform.position.x) < 1)
 			{
-				targetPos = startPos + distanceVertical * Utilities.cardinalize_dir(new Vector3(0, s.transform.position.y - transform.position.y));
+				targetPos = startPos + distanceVertical * Utilities.cardinalize_dir(new Vector3(0, closest.transform.position.y - transform.position.y));
 				StartCoroutine(ExtendAndRetreat());
 			}
-			else if (distanceHorizontal >= 1 && Mathf.Abs(s.transform.position.y - transform.position.y) < 1)
+			else if (distanceHorizontal >= 1 && Mathf.Abs(closest.transform.position.y - transform.position.y) < 1)
 			{
-				targetPos = startPos + distanceHorizontal * Utilities.cardinalize_dir(new Vector3(s.transform.position.x - transform.position.x, 0));
+				targetPos = startPos + distanceHorizontal * Utilities.cardinalize_dir(new Vector3(closest.transform.position.x - transform.position.x, 0));
 				StartCoroutine(ExtendAndRetreat());
 			}
 			else

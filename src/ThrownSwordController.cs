@@ -97,21 +97,21 @@ public class ThrownSwordController : MonoBehaviour
     private void SwordExplode()
     {
         hit = true;
-        GameObject tr = Instantiate(sword_explosion, gameObject.transform.position + new Vector3(-0.25f, 0.3f, 0), Quaternion.identity);
+        GameObject topLeft = Instantiate(sword_explosion, gameObject.transform.position + new Vector3(-0.25f, 0.3f, 0), Quaternion.identity);
         // Diagonal directions have length about 1.41, so shards travel faster than their speed
         // value.
-        tr.GetComponent<SwordExplosion>().direction = new Vector3(-1, 1, 0);
+        topLeft.GetComponent<SwordExplosion>().direction = new Vector3(-1, 1, 0);
 
-        GameObject br = Instantiate(sword_explosion, gameObject.transform.position + new Vector3(-0.25f, -0.3f, 0), Quaternion.identity);
-        br.GetComponent<SwordExplosion>().direction = new Vector3(-1, -1, 0);
-        br.GetComponent<SpriteRenderer>().flipY = true;
+        GameObject bottomLeft = Instantiate(sword_explosion, gameObject.transform.position + new Vector3(-0.25f, -0.3f, 0), Quaternion.identity);
+        bottomLeft.GetComponent<SwordExplosion>().direction = new Vector3(-1, -1, 0);
+        bottomLeft.GetComponent<SpriteRenderer>().flipY = true;
 
-        GameObject tl = Instantiate(sword_explosion, gameObject.transform.position + new Vector3(0.25f, 0.3f, 0), Quaternion.Euler(0, 0, 180));
-        tl.GetComponent<SwordExplosion>().direction = new Vector3(1, 1, 0);
-        tl.GetComponent<SpriteRenderer>().flipY = true;
+        GameObject topRight = Instantiate(sword_explosion, gameObject.transform.position + new Vector3(0.25f, 0.3f, 0), Quaternion.Euler(0, 0, 180));
+        topRight.GetComponent<SwordExplosion>().direction = new Vector3(1, 1, 0);
+        topRight.GetComponent<SpriteRenderer>().flipY = true;
 
-        GameObject bl = Instantiate(sword_explosion, gameObject.transform.position + new Vector3(0.25f, -0.3f, 0), Quaternion.Euler(0, 0, 180));
-        bl.GetComponent<SwordExplosion>().direction = new Vector3(1, -1, 0); 
+        GameObject bottomRight = Instantiate(sword_explosion, gameObject.transform.position + new Vector3(0.25f, -0.3f, 0), Quaternion.Euler(0, 0, 180));
+        bottomRight.GetComponent<SwordExplosion>().direction = new Vector3(1, -1, 0); 
         Destroy(gameObject);
     }
 
