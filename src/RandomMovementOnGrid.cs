@@ -110,6 +110,6 @@ public class RandomMovementOnGrid : MovementBase
     private void changeDirection()
     {
         // Integer max is exclusive, so this picks index 0 to 3.
-        direction = dirs[Random.Range(0, 4)];
+        direction = dirs[Random.Range(0, dirs.Length)];
     }
 }
